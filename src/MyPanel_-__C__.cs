@@ -437,7 +437,10 @@ namespace MyControls
 		{
 			if (_PreventMouseWheelScroll)
 			{
-				((HandledMouseEventArgs)e).Handled = true;
+				if (e is HandledMouseEventArgs)
+				{
+					((HandledMouseEventArgs)e).Handled = true;
+				}
 				return;
 			}
 			base.OnMouseWheel(e);
@@ -528,7 +531,7 @@ namespace MyControls
 						break;
 				}
 				//Paint the text
-				string[] lines = Text.Split('\n');
+				string[] lines = Text.Replace("\r\n", "\n").Split('\n');
 				int[] x = new int[lines.Length - 1 + 1];
 				int[] y = new int[lines.Length - 1 + 1];
 				int lineHeight = 0;
