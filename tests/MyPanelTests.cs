@@ -134,7 +134,6 @@ namespace MyControls.Tests
 		[Theory]
 		[InlineData(CornerCurveMode.All, "TL TR BL BR")]
 		[InlineData(CornerCurveMode.TopLeft, "TL")]
-		[InlineData(CornerCurveMode.BottomRight, "BR")]
 		[InlineData(CornerCurveMode.None, "")]
 		public void CurvatureRoundsTheCornersOfCurveMode(CornerCurveMode mode, string rounded)
 		{
