@@ -504,7 +504,7 @@ namespace MyControls
 				{
 					gradient = new LinearGradientBrush(rect, c1, c2, (System.Drawing.Drawing2D.LinearGradientMode)_GradientMode);
 				}
-				if (_BlendPosition != 0.5)
+				if ((_BlendPosition != 0.5) | (_BlendFactor != 1))
 				{
 					Blend myBlend = new Blend(3);
 					myBlend.Factors = new float[] { 0, _BlendFactor, 1 };
@@ -628,10 +628,12 @@ namespace MyControls
 				{
 					c = ForeColor;
 				}
+				SolidBrush textBrush = new SolidBrush(c);
 				for (int i = 0; i <= x.Length - 1; i++)
 				{
-					e.Graphics.DrawString(lines[i], Font, new SolidBrush(c), x[i], y[i]);
+					e.Graphics.DrawString(lines[i], Font, textBrush, x[i], y[i]);
 				}
+				textBrush.Dispose();
 
 				gradient.Dispose();
 				gPath.Dispose();
@@ -968,7 +970,7 @@ namespace MyControls
 		}
 		public void AddLine(string Line)
 		{
-			if (this.Text.Split('\r').Length >= lLines)
+			if ((this.Text.Split('\r').Length >= lLines) & base.Text.Contains("\r\n"))
 			{
 				this.Text = base.Text.Substring(base.Text.IndexOf("\r\n") + 2) + Line + "\r\n";
 			}
@@ -983,9 +985,14 @@ namespace MyControls
 		{
 			this.Text = "";
 			this.Invalidate();
+			lLastLine = "";
 		}
 		public void ReplaceLine(string NewLine)
 		{
+			if (string.IsNullOrEmpty(lLastLine))
+			{
+				return;
+			}
 			int i;
 			i = this.Text.LastIndexOf(lLastLine);
 			this.Text = this.Text.Remove(i, lLastLine.Length);

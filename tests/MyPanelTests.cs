@@ -225,7 +225,11 @@ namespace MyControls.Tests
 			panel.RemoveLine();
 			Assert.Equal("one b\r\n", panel.Text);
 			Assert.Equal("", panel.LastLine);
+			panel.AddLine("three");
 			panel.Clear();
+			Assert.Equal("", panel.Text);
+			panel.RemoveLine();
+			panel.ReplaceLine("four");
 			Assert.Equal("", panel.Text);
 		}
 
