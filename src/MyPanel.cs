@@ -421,7 +421,7 @@ namespace MyControls
 		{
 			get
 			{
-				if ((BackColor == Color.Transparent))
+				if (BackColor == Color.Transparent)
 				{
 					CreateParams cp = base.CreateParams;
 					cp.ExStyle |= 0x20;
@@ -532,8 +532,8 @@ namespace MyControls
 				}
 				//Paint the text
 				string[] lines = Text.Replace("\r\n", "\n").Split('\n');
-				int[] x = new int[lines.Length - 1 + 1];
-				int[] y = new int[lines.Length - 1 + 1];
+				int[] x = new int[lines.Length];
+				int[] y = new int[lines.Length];
 				int lineHeight = 0;
 				if (lines.Length != 0)
 					lineHeight = (int)Math.Round(e.Graphics.MeasureString(lines[0], Font, Width).Height);
@@ -768,9 +768,9 @@ namespace MyControls
 
 				if (diam == 0)
 					diam = 1;
-				if ((int)(_BorderMode & BorderMode.TopRight) == (int)BorderMode.TopRight)
+				if ((_BorderMode & BorderMode.TopRight) == BorderMode.TopRight)
 				{
-					gr.DrawArc(pen, (float)(offsetW - diam), offsetWidth, diam, diam, +270, +90);
+					gr.DrawArc(pen, offsetW - diam, offsetWidth, diam, diam, 270, 90);
 				}
 				if ((_CurveMode & CornerCurveMode.BottomRight) != 0)
 				{
@@ -782,9 +782,9 @@ namespace MyControls
 				}
 				if (diam == 0)
 					diam = 1;
-				if ((int)(_BorderMode & BorderMode.BottomRight) == (int)BorderMode.BottomRight)
+				if ((_BorderMode & BorderMode.BottomRight) == BorderMode.BottomRight)
 				{
-					gr.DrawArc(pen, (float)(offsetW - diam), (float)(offsetH - diam), diam, diam, 0, +90);
+					gr.DrawArc(pen, offsetW - diam, offsetH - diam, diam, diam, 0, 90);
 				}
 				if ((_CurveMode & CornerCurveMode.BottomLeft) != 0)
 				{
@@ -796,9 +796,9 @@ namespace MyControls
 				}
 				if (diam == 0)
 					diam = 1;
-				if ((int)(_BorderMode & BorderMode.BottomLeft) == (int)BorderMode.BottomLeft)
+				if ((_BorderMode & BorderMode.BottomLeft) == BorderMode.BottomLeft)
 				{
-					gr.DrawArc(pen, offsetWidth, (float)(offsetH - diam), diam, diam, 90, +90);
+					gr.DrawArc(pen, offsetWidth, offsetH - diam, diam, diam, 90, 90);
 				}
 				if ((_CurveMode & CornerCurveMode.TopLeft) != 0)
 				{
@@ -810,16 +810,16 @@ namespace MyControls
 				}
 				if (diam == 0)
 					diam = 1;
-				if ((int)(_BorderMode & BorderMode.TopLeft) == (int)BorderMode.TopLeft)
+				if ((_BorderMode & BorderMode.TopLeft) == BorderMode.TopLeft)
 				{
-					gr.DrawArc(pen, offsetWidth, offsetWidth, diam, diam, 180, +90);
+					gr.DrawArc(pen, offsetWidth, offsetWidth, diam, diam, 180, 90);
 				}
 
 				//Draw straight lines
 				int startCurve = 0;
 				int endCurve = 0;
 
-				if ((int)(_BorderMode & BorderMode.Left) != 0)
+				if ((_BorderMode & BorderMode.Left) != 0)
 				{
 					if ((_CurveMode & CornerCurveMode.TopLeft) != 0)
 					{
@@ -843,7 +843,7 @@ namespace MyControls
 								offsetWidth,
 								(offsetH + 1) - endCurve);
 				}
-				if ((int)(_BorderMode & BorderMode.Top) != 0)
+				if ((_BorderMode & BorderMode.Top) != 0)
 				{
 					if ((_CurveMode & CornerCurveMode.TopLeft) != 0)
 					{
@@ -867,7 +867,7 @@ namespace MyControls
 								(offsetW + 1) - endCurve,
 								offsetWidth);
 				}
-				if ((int)(_BorderMode & BorderMode.Right) != 0)
+				if ((_BorderMode & BorderMode.Right) != 0)
 				{
 					if ((_CurveMode & CornerCurveMode.TopRight) != 0)
 					{
@@ -891,7 +891,7 @@ namespace MyControls
 								offsetW,
 								(offsetH + 1) - endCurve);
 				}
-				if ((int)(_BorderMode & BorderMode.Bottom) != 0)
+				if ((_BorderMode & BorderMode.Bottom) != 0)
 				{
 					if ((_CurveMode & CornerCurveMode.BottomLeft) != 0)
 					{
