@@ -203,7 +203,7 @@ namespace MyControls
 			}
 		}
 		[Category("Appearance"), Description("The border style used to paint the control."), DefaultValueAttribute(typeof(BorderStyle), "None")]
-		public BorderStyle BorderStyle
+		new public BorderStyle BorderStyle
 		{
 			get
 			{
@@ -1024,7 +1024,7 @@ namespace MyControls
 		#endregion
 		#region "Events"
 
-		public event TextChangedEventHandler TextChanged;
+		new public event TextChangedEventHandler TextChanged;
 		public delegate void TextChangedEventHandler(object sender, EventArgs e);
 
 
